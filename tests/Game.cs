@@ -73,6 +73,8 @@ public abstract class Game : IDisposable
 
 	protected static void Paint(Transform fruit, string fruitSprite) { Paint(fruit, Resources.Load<Sprite>("Fruit/" + fruitSprite)); }
 
+	protected static void PaintAll(string fruitSprite) { foreach (Transform f in Fruits) Paint(f, fruitSprite); }
+
 	/// <summary>Any fruit that is not the target.</summary>
 	protected static string Other { get { return "item_" + ((Target[5] - '0') % 6 + 1); } }
 

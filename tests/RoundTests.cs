@@ -1,0 +1,204 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RoundTests : Game
+{
+	static float Y(string line) { return float.Parse(line.Substring(line.LastIndexOf(',') + 1), CultureInfo.InvariantCulture); }
+
+	static string Popup { get { return Play("show").Split('\n').SingleOrDefault(l => l.Contains("/ScoreAnim(Clone) ")); } }
+
+	// How far the lowest group falls in one frame of play.
+	static float Fall()
+	{
+		for (int i = 0; i < 100; i++)
+		{
+			float y = Group(1).localPosition.y;
+			Play("wait 0.02");
+			if (y - Group(1).localPosition.y > 0 && y - Group(1).localPosition.y < 1) return y - Group(1).localPosition.y;
+		}
+		return 0;
+	}
+
+	[Fact]
+	public void PlayStartsARoundAfterTheTapSoundAndTheFirstOneWaitsForHelp()
+	{
+		Assert.Contains("sound: TapSound", Play("click Menu/Play"));
+		Play("wait 0.25");
+		Assert.NotNull(Shown("Menu"));
+		Play("wait 0.1");
+		Assert.Null(Shown("Menu"));
+		Assert.Equal("0", Text(Score));
+		Assert.Equal(5, Lives);
+		Assert.Equal(1, BarValue);
+		Assert.Matches("^item_[1-6]$", Target);
+		Assert.NotNull(Shown("HelpScreen"));
+		float y = Group(1).position.y;
+		Play("wait 1");
+		Assert.Equal(y, Group(1).position.y);
+		Play("click HelpScreen/OK", "wait 1");
+		Assert.True(Group(1).position.y < y);
+	}
+
+	[Fact]
+	public void FruitScrollsDownSunkGroupsAreRefilledOnTopFruitBlinksAndFitsTheScreen()
+	{
+		StartRound();
+		PaintAll(Other);
+		float fit = 540f / 960f / 0.5633f;
+		Assert.Contains("GamePlay/FruitGroups/Group1/Item1 [" + Other + "] scale 0.6 at 126.2,", Play("show"));
+		Assert.Equal(0.6f * fit, Group(1).GetChild(0).localScale.x, 4);
+		Play("wait 1");
+		Assert.Equal(-15.9f, Group(1).localPosition.y, 3);
+		string screens = string.Concat(Enumerable.Range(0, 30).Select(i => Play("wait 0.1", "show")));
+		Assert.InRange(Group(1).localPosition.y, -1.5f, -1f);
+		Assert.Contains(Group(1).Cast<Transform>(), f => !SpriteOf(f).StartsWith(Other));
+		Assert.Contains(TargetImage + " [" + Target + "_1]", screens);
+		Assert.Contains("[" + Other + "_1] scale 0.6", screens);
+	}
+
+	[Fact]
+	public void TappingTheTargetScoresOnceWithARisingFadingPopup()
+	{
+		StartRound();
+		Transform fruit = Visible[3];
+		Paint(fruit, Target);
+		Assert.Contains("sound: SplashSound", Tap(fruit));
+		Assert.Equal("1", Text(Score));
+		string popup = Popup;
+		Assert.Contains("\"+1\"", popup);
+		Play("wait 0.3");
+		Assert.Contains("alpha", Popup);
+		Assert.True(Y(Popup) > Y(popup) + 30);
+		Assert.Equal("", Tap(fruit));
+		Assert.Equal("1", Text(Score));
+		Play("wait 0.8");
+		Assert.Null(Popup);
+	}
+
+	[Fact]
+	public void AHighlightedSpecialFruitScoresThreeAndItsParticlesGo()
+	{
+		StartRound();
+		string printed = "";
+		for (int i = 0; i < 450 && !printed.Contains("SpecialSplash"); i++)
+			printed += Keep(0.1);
+		Assert.Contains("sound: SpecialSplash", printed);
+		Assert.Contains("/ScoreAnim(Clone) \"+3\"", Play("show"));
+		Transform particles = Fruits.Select(f => f.FindChild("SpecialFruit_Particles(Clone)")).Single(p => p != null);
+		Play("wait 1.05");
+		Assert.False(particles);
+	}
+
+	[Fact]
+	public void TheSpeedRisesAtTen()
+	{
+		StartRound();
+		Assert.Equal(0.015f, Fall(), 4);
+		for (int i = 0; i < 300 && int.Parse(Text(Score)) < 10; i++)
+			Keep(0.1);
+		Assert.Equal(0.03f, Fall(), 4);
+	}
+
+	[Fact]
+	public void AWrongTapOrAMissedTargetCostsALifeAndTapsOutsideTheBandDoNothing()
+	{
+		StartRound();
+		PaintAll(Other);
+		Assert.Equal("", Tap(Fruits.First(f => f.position.y > 3.8f && f.position.y < 4.6f)));
+		string printed = Tap(Visible[0]);
+		Assert.Contains("sound: ReduceLife", printed);
+		Assert.Contains("vibrate", printed);
+		Assert.Equal(4, Lives);
+		float y = Group(1).position.y;
+		Play("wait 0.45");
+		Assert.Equal(y, Group(1).position.y);
+		Play("wait 0.1");
+		Assert.True(Group(1).position.y < y);
+		Paint(Visible.First(f => f.GetComponent<BoxCollider2D>()), Target);
+		Assert.Contains("sound: ReduceLife", Play("wait 1.5"));
+		Assert.Equal(3, Lives);
+	}
+
+	[Fact]
+	public void TheLastLifeEndsTheRoundAndOnlyABeatenBestIsSaved()
+	{
+		StartRound();
+		for (int round = 0; round < 2; round++)
+		{
+			PaintAll(Other);
+			List<Transform> band = Visible.Where(f => f.position.y > -1).ToList();
+			if (round == 0)
+			{
+				Paint(band[0], Target);
+				Paint(band[1], Target);
+				Tap(band[0]);
+				Tap(band[1]);
+			}
+			foreach (Transform f in band.Skip(2).Take(4))
+			{
+				Tap(f);
+				Play("wait 0.55");
+			}
+			Assert.Equal(1, Lives);
+			Tap(band[6]);
+			Assert.Equal(0, Lives);
+			Assert.DoesNotContain("sound: GameOver", Play("wait 0.45"));
+			Assert.Contains("sound: GameOver", Play("wait 0.1"));
+			Assert.Equal(round == 0 ? "2" : "0", Text("GameOver/Image/Score/score_Txt"));
+			Assert.Equal("2", Text("GameOver/Image/Best/best_Txt"));
+			Assert.Contains("HighScore=2", File.ReadAllText(Prefs));
+			Play("click GameOver/Image/Replay", "wait 0.1");
+		}
+	}
+
+	[Fact]
+	public void ABombBlastsAndEndsTheRoundOneAndAHalfSecondsLater()
+	{
+		StartRound();
+		Paint(Visible[4], "bomb_0");
+		Assert.Contains("sound: Blast", Tap(Visible[4]));
+		Play("wait 1.45");
+		Assert.Null(Shown("GameOver"));
+		Assert.Contains("sound: GameOver", Play("wait 0.1"));
+		Assert.NotNull(Shown("GameOver"));
+	}
+
+	[Fact]
+	public void TheBarDrainsThenEveryFruitTurnsTargetAndTheTargetChanges()
+	{
+		StartRound();
+		Keep(2.8);
+		Assert.Equal(1, BarValue);
+		Keep(1);
+		float a = BarValue;
+		Keep(4);
+		float b = BarValue;
+		Keep(4);
+		Assert.True(a < 1);
+		Assert.InRange(b - BarValue, a - b - 0.015f, a - b + 0.015f);
+		string old = Target;
+		for (int i = 0; i < 1200 && BarValue >= 0.05f; i++)
+			Keep(0.02);
+		Assert.All(Fruits, f => Assert.Equal(old, SpriteOf(f)));
+		string score = Text(Score);
+		Tap(Visible[5]);
+		Assert.Equal(score, Text(Score));
+		string printed = "";
+		for (int i = 0; i < 120 && !printed.Contains("ChangeTarget"); i++)
+			printed += Play("wait 0.02");
+		Assert.Contains("sound: ChangeTarget", printed);
+		Assert.Contains(TargetImage + "/TargetChange(Clone) playing", Play("wait 0.02", "show"));
+		Assert.Equal(old, Target);
+		Play("wait 0.28");
+		Assert.NotEqual(old, Target);
+		Assert.Contains(Visible, f => f.localScale.x > 0.7f);
+		Play("wait 0.8");
+		Assert.Null(Shown(TargetImage + "/TargetChange(Clone)"));
+		Assert.Contains(Fruits, f => f.childCount > 0 && f.GetChild(0).name == "special_Highlight(Clone)" && f.GetChild(0).GetComponent<SpriteRenderer>().color.a < 1);
+		Assert.InRange(BarValue, 0.9f, 0.99f);
+	}
+}
