@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -61,12 +62,12 @@ public abstract class Game : IDisposable
 
 	protected static IEnumerable<Transform> Fruits { get { return Enumerable.Range(1, 5).SelectMany(n => Group(n).Cast<Transform>()); } }
 
-	/// <summary>The fruit in the band where taps count, lowest first.</summary>
-	protected static List<Transform> Visible { get { return Fruits.Where(f => Math.Abs(f.position.y) < 3.4f).OrderBy(f => f.position.y).ToList(); } }
+	/// <summary>The fruit that a tap can hit in the band where taps count, lowest first.</summary>
+	protected static List<Transform> Visible { get { return Fruits.Where(f => Math.Abs(f.position.y) < 3.55f && f.GetComponent<BoxCollider2D>()).OrderBy(f => f.position.y).ToList(); } }
 
 	protected static string SpriteOf(Transform fruit) { return fruit.GetComponent<SpriteRenderer>().sprite.name; }
 
-	protected static bool IsTarget(Transform fruit) { return SpriteOf(fruit).StartsWith(Target) && fruit.GetComponent<BoxCollider2D>(); }
+	protected static bool IsTarget(Transform fruit) { return SpriteOf(fruit).StartsWith(Target); }
 
 	/// <summary>A test's set-up: puts a sprite on a fruit.</summary>
 	protected static void Paint(Transform fruit, Sprite sprite) { fruit.GetComponent<SpriteRenderer>().sprite = sprite; }
@@ -86,7 +87,7 @@ public abstract class Game : IDisposable
 
 	/// <summary>
 	/// Plays on as a careful player: taps each target in the band and lets everything else pass; while
-	/// the target changes it waits for the new target picture. Returns what was printed.
+	/// the bar runs out and the target changes it waits for the new target picture. Returns what was printed.
 	/// </summary>
 	protected static string Keep(double seconds)
 	{
@@ -101,7 +102,7 @@ public abstract class Game : IDisposable
 				frame += 20;
 			}
 			waited = changing;
-			Transform target = Visible.FirstOrDefault(IsTarget);
+			Transform target = GameObject.Find("Canvas/" + Bar).GetComponent<Slider>().value > 0.05f ? Visible.FirstOrDefault(IsTarget) : null;
 			printed += target != null ? Tap(target) : Play("wait 0.02");
 		}
 		return printed;

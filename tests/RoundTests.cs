@@ -118,7 +118,7 @@ public class RoundTests : Game
 		Assert.Equal(y, Group(1).position.y);
 		Play("wait 0.1");
 		Assert.True(Group(1).position.y < y);
-		Paint(Visible.First(f => f.GetComponent<BoxCollider2D>()), Target);
+		Paint(Visible[0], Target);
 		Assert.Contains("sound: ReduceLife", Play("wait 1.5"));
 		Assert.Equal(3, Lives);
 	}
@@ -200,5 +200,114 @@ public class RoundTests : Game
 		Assert.Null(Shown(TargetImage + "/TargetChange(Clone)"));
 		Assert.Contains(Fruits, f => f.childCount > 0 && f.GetChild(0).name == "special_Highlight(Clone)" && f.GetChild(0).GetComponent<SpriteRenderer>().color.a < 1);
 		Assert.InRange(BarValue, 0.9f, 0.99f);
+	}
+
+	[Fact]
+	public void CollectPowerScoresEveryVisibleTargetAndAColourSwitchTurnsItsNeighboursIntoTargets()
+	{
+		StartRound();
+		PaintAll(Other);
+		List<Transform> band = Visible;
+		foreach (Transform f in band.Take(3))
+			Paint(f, Target);
+		Paint(band[4], Round.collectPower);
+		Assert.Contains("sound: Power2", Tap(band[4]));
+		Assert.Equal("3", Text(Score));
+		Transform colorSwitch = band[band.Count - 5];
+		Paint(colorSwitch, Round.switchSprite);
+		Assert.Contains("sound: Power1", Tap(colorSwitch));
+		Assert.Contains("[colorSwitch] alpha 0.5", Play("show"));
+		foreach (Transform f in Visible.Where(f => f != colorSwitch && f.position.y > band[4].position.y))
+		{
+			Vector3 d = f.position - colorSwitch.position;
+			Assert.StartsWith(d.x * d.x + d.y * d.y < 1.75f * 1.75f ? Target : Other, SpriteOf(f));
+		}
+	}
+
+	[Fact]
+	public void ScoresEndingInOneAndTwoBringASwitchAndACollectPowerAndTensArmBombsInGroupsTwoAndFour()
+	{
+		StartRound();
+		PaintAll(Other);
+		List<Transform> band = Visible;
+		foreach (Transform f in band.Take(9))
+			Paint(f, Target);
+		Paint(band[9], Round.collectPower);
+		Tap(band[9]);
+		foreach (Transform f in band.Skip(10).Take(3))
+		{
+			Paint(f, Target);
+			Tap(f);
+		}
+		Assert.Equal("12", Text(Score));
+		Assert.DoesNotContain(Fruits, f => SpriteOf(f) == "colorSwitch" || SpriteOf(f) == "bomb_0");
+		Keep(6);
+		Assert.Contains(Fruits, f => SpriteOf(f) == "colorSwitch" && f.name == "Item1");
+		Assert.Contains(Fruits, f => SpriteOf(f) == "collectPower" && f.name == "Item2" && f != band[9]);
+		Assert.All(Fruits.Where(f => SpriteOf(f) == "bomb_0"), f => Assert.Contains(f.parent.name, new[] { "Group2", "Group4" }));
+		Assert.Contains(Fruits, f => SpriteOf(f) == "bomb_0");
+	}
+
+	[Fact]
+	public void AtOneLifeALifeTurnsUpAndTappingItGivesOneBackButNeverAboveFive()
+	{
+		StartRound();
+		PaintAll(Other);
+		List<Transform> band = Visible;
+		Paint(band[0], Round.lifeSprite);
+		Assert.Equal("", Tap(band[0]));
+		Assert.Equal(5, Lives);
+		foreach (Transform f in band.Skip(1).Take(11))
+			Paint(f, Target);
+		Paint(band[12], Round.collectPower);
+		Tap(band[12]);
+		foreach (Transform f in band.Skip(13).Take(4))
+		{
+			Tap(f);
+			Play("wait 0.55");
+		}
+		Assert.Equal(1, Lives);
+		Transform life = null;
+		for (int i = 0; i < 100 && life == null; i++)
+		{
+			Keep(0.1);
+			life = Visible.FirstOrDefault(f => SpriteOf(f) == "Life");
+		}
+		Assert.Contains("sound: CollectLife", Tap(life));
+		Assert.Equal(2, Lives);
+	}
+
+	[Fact]
+	public void EveryFifthGameOverShowsAVideoAd()
+	{
+		Main_Menu.RetryCnt = 0;
+		StartRound();
+		for (int i = 1; i <= 5; i++)
+		{
+			Paint(Visible[4], "bomb_0");
+			Assert.Equal(i == 5, Tap(Visible[4]).Contains("ad: video"));
+			Play("wait 1.6", "click GameOver/Image/Replay", "wait 0.1");
+		}
+	}
+
+	[Fact]
+	public void WithSoundAndVibrationOffNothingIsHeardOrFelt()
+	{
+		Play("click Menu/Settings/Btn_Panel/Slider/Sound", "click Menu/Settings/Btn_Panel/Slider/Vibrate");
+		StartRound();
+		string printed = Keep(30);
+		for (int i = 0; i < 20 && BarValue < 0.1f; i++)
+			printed += Keep(0.1);
+		List<Transform> band = Visible.Where(f => !f.GetComponent<AnimateEyes>().enabled).Reverse().ToList();
+		Paint(band[0], Other);
+		Paint(band[1], Round.collectPower);
+		Paint(band[2], Round.switchSprite);
+		Paint(band[5], Round.lifeSprite);
+		Paint(band[6], "bomb_0");
+		printed += Tap(band[0]) + Play("wait 0.55") + Tap(band[1]) + Tap(band[2]) + Tap(band[5]);
+		Assert.Equal(5, Lives);
+		printed += Tap(band[6]) + Play("wait 1.6");
+		Assert.NotNull(Shown("GameOver"));
+		Assert.Equal("", printed);
 	}
 }
