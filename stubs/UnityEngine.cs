@@ -260,7 +260,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float orthographicSize = 5;
+		const float orthographicSize = 5;
 
 		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
 
@@ -400,7 +400,6 @@ namespace UnityEngine
 		public static int GetInt(string key) { return Prefs.TryGetValue(key, out int v) ? v : 0; }
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 		public static void SetInt(string key, int value) { Prefs[key] = value; Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
 		static void Save() { File.WriteAllLines(FilePath, prefs.Select(p => p.Key + "=" + p.Value)); }
 	}
 

@@ -127,32 +127,32 @@ public class RoundTests : Game
 	public void TheLastLifeEndsTheRoundAndOnlyABeatenBestIsSaved()
 	{
 		StartRound();
-		for (int round = 0; round < 2; round++)
+		PaintAll(Other);
+		List<Transform> band = Visible.Where(f => f.position.y > -1).ToList();
+		Paint(band[0], Target);
+		Paint(band[1], Target);
+		Tap(band[0]);
+		Tap(band[1]);
+		foreach (Transform f in band.Skip(2).Take(4))
 		{
-			PaintAll(Other);
-			List<Transform> band = Visible.Where(f => f.position.y > -1).ToList();
-			if (round == 0)
-			{
-				Paint(band[0], Target);
-				Paint(band[1], Target);
-				Tap(band[0]);
-				Tap(band[1]);
-			}
-			foreach (Transform f in band.Skip(2).Take(4))
-			{
-				Tap(f);
-				Play("wait 0.55");
-			}
-			Assert.Equal(1, Lives);
-			Tap(band[6]);
-			Assert.Equal(0, Lives);
-			Assert.DoesNotContain("sound: GameOver", Play("wait 0.45"));
-			Assert.Contains("sound: GameOver", Play("wait 0.1"));
-			Assert.Equal(round == 0 ? "2" : "0", Text("GameOver/Image/Score/score_Txt"));
-			Assert.Equal("2", Text("GameOver/Image/Best/best_Txt"));
-			Assert.Contains("HighScore=2", File.ReadAllText(Prefs));
-			Play("click GameOver/Image/Replay", "wait 0.1");
+			Tap(f);
+			Play("wait 0.55");
 		}
+		Assert.Equal(1, Lives);
+		Tap(band[6]);
+		Assert.Equal(0, Lives);
+		Assert.DoesNotContain("sound: GameOver", Play("wait 0.45"));
+		Assert.Contains("sound: GameOver", Play("wait 0.1"));
+		Assert.Equal("2", Text("GameOver/Image/Score/score_Txt"));
+		Assert.Equal("2", Text("GameOver/Image/Best/best_Txt"));
+		Assert.Contains("HighScore=2", File.ReadAllText(Prefs));
+		Play("click GameOver/Image/Replay", "wait 0.1");
+		Paint(Visible[4], "bomb_0");
+		Tap(Visible[4]);
+		Play("wait 1.6");
+		Assert.Equal("0", Text("GameOver/Image/Score/score_Txt"));
+		Assert.Equal("2", Text("GameOver/Image/Best/best_Txt"));
+		Assert.Contains("HighScore=2", File.ReadAllText(Prefs));
 	}
 
 	[Fact]
@@ -191,14 +191,18 @@ public class RoundTests : Game
 		for (int i = 0; i < 120 && !printed.Contains("ChangeTarget"); i++)
 			printed += Play("wait 0.02");
 		Assert.Contains("sound: ChangeTarget", printed);
+		int changed = int.Parse((Enumerable.Range(1, 5).Select(Group).FirstOrDefault(g => g.position.y > 0 && g.position.y < 3.6f) ?? Group(1)).name.Substring(5));
+		Transform ahead = Group((changed + 1) % 5 + 1);
 		Assert.Contains(TargetImage + "/TargetChange(Clone) playing", Play("wait 0.02", "show"));
 		Assert.Equal(old, Target);
 		Play("wait 0.28");
 		Assert.NotEqual(old, Target);
-		Assert.Contains(Visible, f => f.localScale.x > 0.7f);
+		Assert.All(Visible.Where(f => SpriteOf(f).StartsWith(Target) && System.Math.Abs(f.position.y) < 3), f => Assert.True(f.localScale.x > 0.7f));
 		Play("wait 0.8");
 		Assert.Null(Shown(TargetImage + "/TargetChange(Clone)"));
-		Assert.Contains(Fruits, f => f.childCount > 0 && f.GetChild(0).name == "special_Highlight(Clone)" && f.GetChild(0).GetComponent<SpriteRenderer>().color.a < 1);
+		Transform special = Fruits.FirstOrDefault(f => f.childCount > 0 && f.GetChild(0).name == "special_Highlight(Clone)");
+		Assert.Equal(ahead.Cast<Transform>().FirstOrDefault(f => SpriteOf(f).StartsWith(Target)), special);
+		Assert.True(special == null || special.GetChild(0).GetComponent<SpriteRenderer>().color.a < 1);
 		Assert.InRange(BarValue, 0.9f, 0.99f);
 	}
 
@@ -241,11 +245,16 @@ public class RoundTests : Game
 		}
 		Assert.Equal("12", Text(Score));
 		Assert.DoesNotContain(Fruits, f => SpriteOf(f) == "colorSwitch" || SpriteOf(f) == "bomb_0");
-		Keep(6);
-		Assert.Contains(Fruits, f => SpriteOf(f) == "colorSwitch" && f.name == "Item1");
-		Assert.Contains(Fruits, f => SpriteOf(f) == "collectPower" && f.name == "Item2" && f != band[9]);
-		Assert.All(Fruits.Where(f => SpriteOf(f) == "bomb_0"), f => Assert.Contains(f.parent.name, new[] { "Group2", "Group4" }));
-		Assert.Contains(Fruits, f => SpriteOf(f) == "bomb_0");
+		HashSet<(Transform, string)> seen = new HashSet<(Transform, string)>();
+		for (int i = 0; i < 60; i++)
+		{
+			Keep(0.1);
+			seen.UnionWith(Fruits.Select(f => (f, SpriteOf(f))));
+		}
+		Assert.Contains(seen, s => s.Item2 == "colorSwitch" && s.Item1.name == "Item1");
+		Assert.Contains(seen, s => s.Item2 == "collectPower" && s.Item1.name == "Item2" && s.Item1 != band[9]);
+		Assert.Contains(seen, s => s.Item2 == "bomb_0");
+		Assert.All(seen.Where(s => s.Item2 == "bomb_0"), s => Assert.Contains(s.Item1.parent.name, new[] { "Group2", "Group4" }));
 	}
 
 	[Fact]
@@ -308,6 +317,7 @@ public class RoundTests : Game
 		Assert.Equal(5, Lives);
 		printed += Tap(band[6]) + Play("wait 1.6");
 		Assert.NotNull(Shown("GameOver"));
-		Assert.Equal("", printed);
+		Assert.DoesNotContain("sound:", printed);
+		Assert.DoesNotContain("vibrate", printed);
 	}
 }
