@@ -23,6 +23,18 @@ public class RoundTests : Game
 		return 0;
 	}
 
+	// Set-up: scores n at once by painting n targets in the band and tapping a collect power; returns the band.
+	static List<Transform> Collect(int n)
+	{
+		PaintAll(Other);
+		List<Transform> band = Visible;
+		foreach (Transform f in band.Take(n))
+			Paint(f, Target);
+		Paint(band[n], Round.collectPower);
+		Tap(band[n]);
+		return band;
+	}
+
 	[Fact]
 	public void PlayStartsARoundAfterTheTapSoundAndTheFirstOneWaitsForHelp()
 	{
@@ -232,12 +244,7 @@ public class RoundTests : Game
 	public void ScoresEndingInOneAndTwoBringASwitchAndACollectPowerAndTensArmBombsInGroupsTwoAndFour()
 	{
 		StartRound();
-		PaintAll(Other);
-		List<Transform> band = Visible;
-		foreach (Transform f in band.Take(9))
-			Paint(f, Target);
-		Paint(band[9], Round.collectPower);
-		Tap(band[9]);
+		List<Transform> band = Collect(9);
 		foreach (Transform f in band.Skip(10).Take(3))
 		{
 			Paint(f, Target);
@@ -261,15 +268,10 @@ public class RoundTests : Game
 	public void AtOneLifeALifeTurnsUpAndTappingItGivesOneBackButNeverAboveFive()
 	{
 		StartRound();
-		PaintAll(Other);
-		List<Transform> band = Visible;
-		Paint(band[0], Round.lifeSprite);
-		Assert.Equal("", Tap(band[0]));
+		List<Transform> band = Collect(11);
+		Paint(band[12], Round.lifeSprite);
+		Assert.Equal("", Tap(band[12]));
 		Assert.Equal(5, Lives);
-		foreach (Transform f in band.Skip(1).Take(11))
-			Paint(f, Target);
-		Paint(band[12], Round.collectPower);
-		Tap(band[12]);
 		foreach (Transform f in band.Skip(13).Take(4))
 		{
 			Tap(f);
