@@ -127,7 +127,7 @@ namespace DG.Tweening
 			foreach (Tween t in tweens.ToArray())
 			{
 				if (t.target is UnityEngine.Object o && !o) tweens.Remove(t);
-				else if (!t.paused && tweens.Contains(t))
+				else if (!t.paused)
 				{
 					t.Advance(dt);
 					if (t.done) tweens.Remove(t);
