@@ -6,7 +6,7 @@ public class GameOver_UI : MonoBehaviour
     public static int bestScore = 0;
 
     //-------------------------------------------------------------
-    void Enable() {
+    void OnEnable() {
         if (!PlayerPrefs.HasKey("HighScore")) {
             PlayerPrefs.SetInt("HighScore", 0);
         }

@@ -110,6 +110,7 @@ public class GamePlay : MonoBehaviour {
 		foreach (Transform t in Group.transform)
 		{
 			i++;
+			t.GetComponent<AnimateEyes>().StopCoroutine ("eyeAnimation");
 			t.GetComponent<AnimateEyes>().enabled = false;
 			if(i==randomEye1 || i==randomEye2)
 			{
@@ -471,7 +472,7 @@ public class GamePlay : MonoBehaviour {
 												}
 											}
 										}
-										hit.collider.GetComponent<AnimateEyes> ().StopCoroutine ("eyeAnimation");
+										t1.GetComponent<AnimateEyes> ().StopCoroutine ("eyeAnimation");
 										StartCoroutine ("StopAnim", t1.gameObject); // Stopping the splash animation
 										GamePlayUI.transform.FindChild ("Top_Panel/Score/Score_Text").GetComponent<Text> ().text = score.ToString ();
 									}
@@ -674,7 +675,7 @@ public class GamePlay : MonoBehaviour {
 			foreach (Transform g1  in g) {
 				// Characters 5 onward of the sprite name, after "item_", give the id, so this
 				// reads one digit.
-				if (g1.transform.position.y > -3.6f && g1.transform.position.y < 3.6f && g1.GetComponent<SpriteRenderer> ().sprite.name.Substring (5, 1) == targetId.ToString ()) {		// g is group , g1 is fruit
+				if (g1.transform.position.y > -3.6f && g1.transform.position.y < 3.6f && g1.GetComponent<SpriteRenderer> ().sprite.name.Contains ("item") && g1.GetComponent<SpriteRenderer> ().sprite.name.Substring (5, 1) == targetId.ToString ()) {		// g is group , g1 is fruit
 					g1.DOScale (1.05f, 0.25f).SetLoops (2, LoopType.Yoyo);
 				}
 			}
@@ -813,8 +814,8 @@ public class GamePlay : MonoBehaviour {
 			limiter = limiter%5;
 		}
 		foreach (Transform t in transform.FindChild ("FruitGroups/Group"+(limiter))) {
-			if (!isSpecialadded && t.GetComponent<SpriteRenderer> ().sprite.name.Substring (5, 1) == targetId.ToString ()) {
-				if (t.GetComponent<SpriteRenderer> ().sprite.name.Contains ("item")) {
+			if (!isSpecialadded && t.GetComponent<SpriteRenderer> ().sprite.name.Contains ("item")) {
+				if (t.GetComponent<SpriteRenderer> ().sprite.name.Substring (5, 1) == targetId.ToString ()) {
 					isSpecialadded = true;
 					GameObject specialFruit_highlight = Instantiate (Resources.Load ("Prefabs/Effects/special_Highlight") as GameObject);
 					specialFruit_highlight.transform.parent = t;

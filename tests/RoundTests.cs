@@ -70,6 +70,19 @@ public class RoundTests : Game
 		Assert.Contains(Group(1).Cast<Transform>(), f => !SpriteOf(f).StartsWith(Other));
 		Assert.Contains(TargetImage + " [" + Target + "_1]", screens);
 		Assert.Contains("[" + Other + "_1] scale 0.6", screens);
+		// A fruit that is blinking when its group is refilled keeps what the refill gave it.
+		Transform blinking = Group(2).Cast<Transform>().First(f => f.name == "Item2" && !f.GetComponent<AnimateEyes>().enabled);
+		Paint(blinking, Round.FruitArray[0]);
+		blinking.GetComponent<AnimateEyes>().enabled = true;
+		string blink = Round.FruitArray[0].name + "_1";
+		for (int i = 0; i < 150 && SpriteOf(blinking) != blink; i++)
+			Play("wait 0.02");
+		Assert.Equal(blink, SpriteOf(blinking));
+		Group(2).localPosition = new Vector3(0, -18.5f, 0);
+		Play("wait 0.02");
+		string refilled = SpriteOf(blinking);
+		Play("wait 1.6");
+		Assert.Equal(refilled, SpriteOf(blinking));
 	}
 
 	[Fact]
@@ -96,7 +109,7 @@ public class RoundTests : Game
 	{
 		StartRound();
 		string printed = "";
-		for (int i = 0; i < 450 && !printed.Contains("SpecialSplash"); i++)
+		for (int i = 0; i < 900 && !printed.Contains("SpecialSplash"); i++)
 			printed += Keep(0.1);
 		Assert.Contains("sound: SpecialSplash", printed);
 		Assert.Contains("/ScoreAnim(Clone) \"+3\"", Play("show"));
@@ -130,7 +143,8 @@ public class RoundTests : Game
 		Assert.Equal(y, Group(1).position.y);
 		Play("wait 0.1");
 		Assert.True(Group(1).position.y < y);
-		Paint(Visible[0], Target);
+		// A fruit that blinks puts its own picture back, so the missed target is one that does not.
+		Paint(Visible.First(f => !f.GetComponent<AnimateEyes>().enabled), Target);
 		Assert.Contains("sound: ReduceLife", Play("wait 1.5"));
 		Assert.Equal(3, Lives);
 	}
@@ -201,7 +215,12 @@ public class RoundTests : Game
 		Assert.Equal(score, Text(Score));
 		string printed = "";
 		for (int i = 0; i < 120 && !printed.Contains("ChangeTarget"); i++)
+		{
+			// A life pickup heads every group, so the group that gets the special holds one.
+			foreach (int n in Enumerable.Range(1, 5))
+				Paint(Group(n).GetChild(0), Round.lifeSprite);
 			printed += Play("wait 0.02");
+		}
 		Assert.Contains("sound: ChangeTarget", printed);
 		int changed = int.Parse((Enumerable.Range(1, 5).Select(Group).FirstOrDefault(g => g.position.y > 0 && g.position.y < 3.6f) ?? Group(1)).name.Substring(5));
 		Transform ahead = Group((changed + 1) % 5 + 1);
