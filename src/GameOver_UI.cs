@@ -41,7 +41,7 @@ public class GameOver_UI : MonoBehaviour
 		GameObject.Find("Canvas/GamePlay_UI").SetActive(false);
 		// The prefab is loaded from Resources each replay; a missing prefab makes Instantiate
 		// fail.
-		GameObject GamePlay = Instantiate(Resources.Load("Prefabs/GamePlay") as GameObject) as GameObject;
+		GameObject GamePlay = Instantiate(Resources.Load("Prefabs/GamePlay") as GameObject);
 		GamePlay.name="GamePlay";
 		// Hides this screen last, after the new round exists.
 		gameObject.SetActive(false);
@@ -65,7 +65,7 @@ public class GameOver_UI : MonoBehaviour
     IEnumerator GamePlayRoutine()
     {
         yield return new WaitForSeconds(0.1f);
-        GameObject GamePlay = Instantiate(Resources.Load("Prefabs/GamePlay") as GameObject) as GameObject;
+        GameObject GamePlay = Instantiate(Resources.Load("Prefabs/GamePlay") as GameObject);
         GamePlay.name="GamePlay";
         gameObject.SetActive(false);
     }

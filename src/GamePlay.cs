@@ -267,7 +267,7 @@ public class GamePlay : MonoBehaviour {
 					}
 				}
 				if (Input.GetMouseButtonDown (0)) {
-					Vector2 pos = (Vector2)Camera.main.ScreenToWorldPoint (Input.mousePosition);
+					Vector2 pos = Camera.main.ScreenToWorldPoint (Input.mousePosition);
 					// A zero direction makes this a point test at the tap position. Taps outside
 					// the ±3.6 play band are ignored.
 					RaycastHit2D hit = Physics2D.Raycast (pos, Vector2.zero, 10);
