@@ -3,7 +3,6 @@ using System.Collections;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
-using System.Collections.Generic;
 
 public class GamePlay : MonoBehaviour {
 	float speed = 0.3f, currentSpeed = 0.3f, idleTime = 0.02f;
@@ -128,11 +127,9 @@ public class GamePlay : MonoBehaviour {
 					t.GetComponent<SpriteRenderer> ().sprite = Resources.Load<Sprite> ("Fruit/bomb_0");
 					bombsGenerated++;
 				}else if(resetFruits){
-					Vector3 pos;
-					pos = t.position;
 					// During a reset, only fruit above y 0 gets a new sprite. Lower fruit keeps
 					// the target image that ResetFruits painted on it.
-					if (pos.y > 0) {
+					if (t.position.y > 0) {
 						t.GetComponent<SpriteRenderer> ().sprite = FruitArray [random1];
 					}
 				}else {	
@@ -152,9 +149,7 @@ public class GamePlay : MonoBehaviour {
 					isCollectPowerGenerated = false;
 					t.GetComponent<SpriteRenderer> ().sprite = collectPower;
 				}else if(resetFruits){
-					Vector3 pos;
-					pos = t.position;
-					if (pos.y > 0) {
+					if (t.position.y > 0) {
 						t.GetComponent<SpriteRenderer> ().sprite = FruitArray [random2];
 					}
 				} else {
@@ -175,9 +170,7 @@ public class GamePlay : MonoBehaviour {
 					bombsGenerated++;
 				}
 				else if(resetFruits){
-					Vector3 pos;
-					pos = t.position;
-					if (pos.y > 0) {
+					if (t.position.y > 0) {
 						t.GetComponent<SpriteRenderer> ().sprite = FruitArray [random3];
 					}
 				}	else {
@@ -397,8 +390,6 @@ public class GamePlay : MonoBehaviour {
 									// missing.
 									if(t1.transform.position.y> -3.6f && t1.transform.position.y<3.6f && IsInRange(t1, hit.transform) && t1.GetComponent<SpriteRenderer>().sprite.name.Contains("item"))
 									{
-										List<GameObject> allGos = new List<GameObject>();
-										allGos.Add(t1.gameObject);
 										if(t1.GetComponent<AnimateEyes>().enabled == true)
 										{
 											t1.GetComponent<AnimateEyes>().StopCoroutine("eyeAnimation");
@@ -408,9 +399,7 @@ public class GamePlay : MonoBehaviour {
 										if(t1.GetComponent<BoxCollider2D>() == false)
 										t1.gameObject.AddComponent<BoxCollider2D> ();
 										
-										foreach (GameObject	go in allGos) {
-											go.transform.DOScale (0f, 0.3f).From();
-										}
+										t1.DOScale (0f, 0.3f).From();
 									}
 								}
 							}
