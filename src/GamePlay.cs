@@ -269,20 +269,20 @@ public class GamePlay : MonoBehaviour {
 						// counts as a hit.
 						if (hit.collider.transform.GetComponent<SpriteRenderer> ().sprite.name == "item_" + targetId || hit.collider.transform.GetComponent<SpriteRenderer> ().sprite.name == "item_" + targetId + "_1") {
 							if (hit.transform.childCount > 0) {
-								GameObject GetParticle1 = Instantiate (Resources.Load ("Prefabs/Effects/SpecialFruit_Particles") as GameObject);
-								GetParticle1.transform.parent = hit.collider.transform;
-								GetParticle1.transform.localPosition = Vector3.zero;
+								GameObject SpecialParticle = Instantiate (Resources.Load ("Prefabs/Effects/SpecialFruit_Particles") as GameObject);
+								SpecialParticle.transform.parent = hit.collider.transform;
+								SpecialParticle.transform.localPosition = Vector3.zero;
 								Destroy (hit.transform.GetChild (0).gameObject); // Destroying the special item to avoid repeating faults
 								specialSplashed = true;
 							}
-							GameObject GetParticle = Instantiate (Resources.Load ("Prefabs/ScoreAnim") as GameObject);
-							GetParticle.transform.parent = hit.transform;
+							GameObject ScorePopup = Instantiate (Resources.Load ("Prefabs/ScoreAnim") as GameObject);
+							ScorePopup.transform.parent = hit.transform;
 
 							if (specialSplashed) {
-								GetParticle.GetComponent<TextMesh> ().text = "+3";
-								GetParticle.transform.GetChild (0).GetComponent<TextMesh> ().text = "+3";
+								ScorePopup.GetComponent<TextMesh> ().text = "+3";
+								ScorePopup.transform.GetChild (0).GetComponent<TextMesh> ().text = "+3";
 							}
-							GetParticle.transform.localPosition = new Vector3 (0, 0, -1f);
+							ScorePopup.transform.localPosition = new Vector3 (0, 0, -1f);
 
 							if (specialSplashed) {
 								if (PlayerPrefs.GetInt ("Sound_Status") == 1) {
